@@ -1,0 +1,10 @@
+namespace AlraLio.JDF
+{
+    /// <summary>
+    /// Empty base for JDFConventionalPrintingParams; it adds no state.
+    /// </summary>
+    public class JDFAutoConventionalPrintingParams
+    {
+        public JDFAutoConventionalPrintingParams() { }
+    }
+}
