@@ -179,8 +179,7 @@ namespace AlraLio.JDF
                 throw new IndexOutOfRangeException("JDF does not contain a colorant for this index.");
             }
 
-            // IsZoneIndexValid always returns true, so a zone index outside 0 to 79 reaches the
-            // array access and throws IndexOutOfRangeException there.
+            // A zone index outside 0 to the file's number of zones - 1 throws here.
             if (IsZoneIndexValid(iColorantIndex, iZoneIndex) == false)
             {
                 throw new IndexOutOfRangeException("JDF does not contain zone data for this index.");
@@ -354,7 +353,7 @@ namespace AlraLio.JDF
 
         private bool IsZoneIndexValid(Int32 iColorantIndex, Int32 iZoneIndex)
         {
-            return true;
+            return (iZoneIndex >= 0) && (iZoneIndex < m_tJDFData.tPressData.iNumZones);
         }
 
         private String GetColorantName(Char[] wszName)
@@ -415,8 +414,10 @@ namespace AlraLio.JDF
 
         private bool IsValidColorBarLocation(double dCBLocationY)
         {
-            // Y must lie on the sheet, from 0 up to the sheet height in the same units.
-            if (dCBLocationY < 0 || dCBLocationY > m_tJDFData.tSheetData.dSheetHeight)
+            // Y must lie on the sheet, from 0 up to the sheet height, which is turned from points
+            // into millimetres, the unit of Y.
+            double dSheetHeightMM = (m_tJDFData.tSheetData.dSheetHeight / JDFMediaEx.PointsPerInch) * Units.MMPerInch;
+            if (dCBLocationY < 0 || dCBLocationY > dSheetHeightMM)
             {
                 return false;
             }
@@ -424,7 +425,7 @@ namespace AlraLio.JDF
             // A colour bar is accepted only within 38.1 mm of either the top or bottom edge. For a
             // 700 mm sheet, Y from 0 to 38.1 or from 661.9 to 700 is valid, and anything in
             // between is rejected.
-            if (dCBLocationY > MAX_CB_DISTANCEMM_Y_FROM_EDGE && dCBLocationY < (m_tJDFData.tSheetData.dSheetHeight - MAX_CB_DISTANCEMM_Y_FROM_EDGE))
+            if (dCBLocationY > MAX_CB_DISTANCEMM_Y_FROM_EDGE && dCBLocationY < (dSheetHeightMM - MAX_CB_DISTANCEMM_Y_FROM_EDGE))
             {
                 return false;
             }

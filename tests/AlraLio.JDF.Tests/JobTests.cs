@@ -108,7 +108,11 @@ namespace AlraLio.JDF.Tests
             Assert.Equal(10.0, gripperStrips[0].GetCenterY(), 2);
             Assert.Equal(635.0, gripperStrips[0].GetSizeX(), 6);
             Assert.Equal("GripperDensity", gripperStrips[1].GetStripType());
-            Assert.True(sheet.GetFrontSurface().GetTailColorControlStrips()[0].IsNull());
+            JDFColorControlStrip[] tailStrips = sheet.GetFrontSurface().GetTailColorControlStrips();
+            Assert.True(tailStrips[0].IsNull());
+            Assert.Equal("TailStrip", tailStrips[1].GetStripType());
+            Assert.Equal(495.0, tailStrips[1].GetCenterY(), 2);
+            Assert.Equal(180, tailStrips[1].GetRotation());
             Assert.True(sheet.GetBackSurface().IsNull());
         }
 
@@ -137,6 +141,8 @@ namespace AlraLio.JDF.Tests
             Assert.True(jdfDoc.IsZoneEnabled(4, 5));
             IndexOutOfRangeException exception = Assert.Throws<IndexOutOfRangeException>(() => jdfDoc.IsZoneEnabled(6, 0));
             Assert.Equal("JDF does not contain a colorant for this index.", exception.Message);
+            exception = Assert.Throws<IndexOutOfRangeException>(() => jdfDoc.IsZoneEnabled(0, 8));
+            Assert.Equal("JDF does not contain zone data for this index.", exception.Message);
         }
     }
 }
