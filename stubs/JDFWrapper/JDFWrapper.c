@@ -7,6 +7,7 @@
  * (JDFInit, ...); AlraLio.JDF.dll.config maps the decorated Windows entry points onto them for Mono.
  */
 #include <errno.h>
+#include <iconv.h>
 #include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -230,32 +231,16 @@ static int32_t GetEnum(xmlNodePtr pNode, const char *szName, const char *const *
     return 0;
 }
 
-/* Copies UTF-8 text as UTF-16, cut to iTargetChars - 1 characters and terminated. */
-static void CopyAsUtf16(const char *szText, WCHAR16 *wszTarget, int iTargetChars)
+/* Converts text with iconv, cut on a character boundary where the output is full; returns the bytes written. */
+static size_t ConvertText(const char *szTo, const char *szFrom, const void *pSource, size_t iSourceBytes, void *pTarget, size_t iTargetBytes)
 {
-    const unsigned char *szSource = (const unsigned char *)szText;
-    int iLength = 0;
+    iconv_t hConverter = iconv_open(szTo, szFrom);
+    char *pIn = (char *)pSource;
+    char *pOut = (char *)pTarget;
 
-    while (szSource != NULL && *szSource != '\0' && iLength < iTargetChars - 1)
-    {
-        uint32_t uCode = *szSource++;
-        int iFollowing = (uCode >= 0xF0) ? 3 : (uCode >= 0xE0) ? 2 : (uCode >= 0xC0) ? 1 : 0;
-
-        uCode &= (iFollowing == 0) ? 0x7F : (0x3F >> iFollowing);
-        while (iFollowing-- > 0 && (*szSource & 0xC0) == 0x80)
-            uCode = (uCode << 6) | (*szSource++ & 0x3F);
-
-        if (uCode >= 0x10000)
-        {
-            if (iLength + 2 > iTargetChars - 1)
-                break;
-            uCode -= 0x10000;
-            wszTarget[iLength++] = (WCHAR16)(0xD800 | (uCode >> 10));
-            uCode = 0xDC00 | (uCode & 0x3FF);
-        }
-        wszTarget[iLength++] = (WCHAR16)uCode;
-    }
-    wszTarget[iLength] = 0;
+    iconv(hConverter, &pIn, &iSourceBytes, &pOut, &iTargetBytes);
+    iconv_close(hConverter);
+    return (size_t)(pOut - (char *)pTarget);
 }
 
 /*
@@ -515,32 +500,9 @@ int JDFParse(const WCHAR16 *wszFileSpec, int bValidate, int bEraseEmpty, int bDo
     const xmlError *pError;
 
     /* The path arrives as UTF-16; turn it into UTF-8 for the file system. */
-    for (; wszFileSpec != NULL && *wszFileSpec != 0 && iLength + 4 < sizeof(szPath); wszFileSpec++)
-    {
-        uint32_t uCode = *wszFileSpec;
-        if (uCode >= 0xD800 && uCode < 0xDC00 && wszFileSpec[1] >= 0xDC00 && wszFileSpec[1] < 0xE000)
-            uCode = 0x10000 + ((uCode - 0xD800) << 10) + (*++wszFileSpec - 0xDC00);
-        if (uCode < 0x80)
-            szPath[iLength++] = (char)uCode;
-        else if (uCode < 0x800)
-        {
-            szPath[iLength++] = (char)(0xC0 | (uCode >> 6));
-            szPath[iLength++] = (char)(0x80 | (uCode & 0x3F));
-        }
-        else if (uCode < 0x10000)
-        {
-            szPath[iLength++] = (char)(0xE0 | (uCode >> 12));
-            szPath[iLength++] = (char)(0x80 | ((uCode >> 6) & 0x3F));
-            szPath[iLength++] = (char)(0x80 | (uCode & 0x3F));
-        }
-        else
-        {
-            szPath[iLength++] = (char)(0xF0 | (uCode >> 18));
-            szPath[iLength++] = (char)(0x80 | ((uCode >> 12) & 0x3F));
-            szPath[iLength++] = (char)(0x80 | ((uCode >> 6) & 0x3F));
-            szPath[iLength++] = (char)(0x80 | (uCode & 0x3F));
-        }
-    }
+    while (wszFileSpec[iLength] != 0)
+        iLength++;
+    iLength = ConvertText("UTF-8", "UTF-16LE", wszFileSpec, iLength * sizeof(WCHAR16), szPath, sizeof(szPath) - 1);
     szPath[iLength] = '\0';
 
     JDFExit();
@@ -579,6 +541,7 @@ int JDFGetJobData(JDFDATA *ptData)
 {
     int iIndex;
     int bVersionsMatch;
+
     if (g_pDoc == NULL)
     {
         SetLastError("No JDF file has been parsed");
@@ -620,5 +583,5 @@ int JDFGetJobData(JDFDATA *ptData)
 void JDFGetLastError(WCHAR16 *wszBuffer, int iBufNumChars)
 {
     if (wszBuffer != NULL && iBufNumChars > 0)
-        CopyAsUtf16(g_szLastError, wszBuffer, iBufNumChars);
+        wszBuffer[ConvertText("UTF-16LE", "UTF-8", g_szLastError, strlen(g_szLastError), wszBuffer, (iBufNumChars - 1) * sizeof(WCHAR16)) / sizeof(WCHAR16)] = 0;
 }
