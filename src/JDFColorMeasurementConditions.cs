@@ -66,12 +66,11 @@ namespace AlraLio.JDF
         }
 
         /// <summary>
-        /// The inherited reference hash means two equal instances can hash differently, so
-        /// dictionary or set lookups by value are unreliable.
+        /// Built from the four settings that Equals compares, so equal instances hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (int)m_eIllumination ^ (m_iObserver << 4) ^ ((int)m_eMeasurementFilter << 12) ^ ((int)m_eWhiteBase << 16);
         }
     }
 }

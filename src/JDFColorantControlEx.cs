@@ -28,7 +28,7 @@ namespace AlraLio.JDF
                 return JDFColor.GetNull();
 
             // Do not include spot color without a color book and color name
-            if ((m_jdfColors[iColorantIndex].GetColorBook() == "") || (m_jdfColors[iColorantIndex].GetColorName() == ""))
+            if (string.IsNullOrEmpty(m_jdfColors[iColorantIndex].GetColorBook()) || string.IsNullOrEmpty(m_jdfColors[iColorantIndex].GetColorName()))
                 return JDFColor.GetNull();
 
             // Index is valid and the colour has both a book and a name.

@@ -709,10 +709,13 @@ namespace AlraLio.JDF
             return true;
         }
 
-
+        /// <summary>
+        /// Equals compares within a tolerance, so no hash taken from the values agrees with it for
+        /// every pair; all colours share one hash, which keeps equal colours together.
+        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
 
         /// <summary>
